@@ -918,7 +918,7 @@ namespace Honeywell_Printer
                     PS += Footer_New();
                 }
 
-                using (System.IO.StreamWriter file = new System.IO.StreamWriter(@"D:\\TestTest.prn"))
+                using (System.IO.StreamWriter file = new System.IO.StreamWriter(Path.Combine(Path.GetTempPath(), "TestTest.prn")))
                 {
                     file.WriteLine(PS);
                 }
@@ -1382,6 +1382,7 @@ namespace Honeywell_Printer
         {
             int w = b.Width, h = b.Height;
             var r = new Rectangle(0, 0, w, h);
+            Bitmap original = b;
 
             // Make sure source is 32bpp premultiplied ARGB
             //
@@ -1441,6 +1442,10 @@ namespace Honeywell_Printer
             // Both bitmaps must be unlocked before returning the result or using the source again.
             bNew1.UnlockBits(dData);
             b.UnlockBits(sData);
+            if (b != original)
+            {
+                b.Dispose();
+            }
 
             return bNew1;
         }

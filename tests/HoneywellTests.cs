@@ -145,6 +145,20 @@ public class HoneywellTests
             SetupFooter, "PF");
         Assert.Equal(1, Count(Script, SetupHeader));
         Assert.Equal(1, Count(Script, SetupFooter));
+
+        // Run from a folder that can't be written, as a program without a D: drive: the labels still print.
+        File.Delete(Directory.GetFiles(Path.Combine(Root, PrinterName))[0]);
+        string Folder = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = "/proc";
+        try
+        {
+            Assert.True(Printer.Print25x15_F1(PrinterName, DT, "Beauty Shop", 0, 1, 2, 3, 4));
+        }
+        finally
+        {
+            Environment.CurrentDirectory = Folder;
+        }
+        Assert.Equal(Script, Printed());
     }
 
     [Fact]
