@@ -95,12 +95,12 @@ namespace Honeywell_Printer
                 bool Footerable = false;
                 // Each row prints its copy count as that many labels. They fill left then right,
                 // so one item's copies can span rows, and a row can pair two different items.
-                foreach (DataRow Barquette in DT.Rows)
+                foreach (DataRow Row in DT.Rows)
                 {
                     // The copy column must hold boxed Int32 values, or the cast throws. The catch
                     // then returns false, and nothing is sent, because the send comes after the
                     // loop. A count of zero or less adds no labels for that row.
-                    int nCopy = (int)Barquette[NumberOfCopy];
+                    int nCopy = (int)Row[NumberOfCopy];
                     
                     for (int i = 1; i <= nCopy; i++)
                     {
@@ -109,12 +109,12 @@ namespace Honeywell_Printer
                             PS += Header();
                             // The price column must hold boxed doubles for this cast. Any other
                             // type throws and aborts the whole job.
-                            PS += SubPrint40x25_1(Barquette[BarcodeIndex].ToString(), Barquette[ItemNameIndex].ToString(), (double)Barquette[PriceIndex]);
+                            PS += SubPrint40x25_1(Row[BarcodeIndex].ToString(), Row[ItemNameIndex].ToString(), (double)Row[PriceIndex]);
                             Footerable = true;
                         }
                         else
                         {
-                            PS += SubPrint40x25_2(Barquette[BarcodeIndex].ToString(), Barquette[ItemNameIndex].ToString(), (double)Barquette[PriceIndex]);
+                            PS += SubPrint40x25_2(Row[BarcodeIndex].ToString(), Row[ItemNameIndex].ToString(), (double)Row[PriceIndex]);
                             PS += Footer();
                             Footerable = false;
                         }
@@ -243,9 +243,9 @@ namespace Honeywell_Printer
                 string PS = "";
                 int LabelNumber = 1;
                 bool Footerable = false;
-                foreach (DataRow Barquette in DT.Rows)
+                foreach (DataRow Row in DT.Rows)
                 {
-                    int nCopy = (int)Barquette[NumberOfCopy];
+                    int nCopy = (int)Row[NumberOfCopy];
                     
                     for (int i = 1; i <= nCopy; i++)
                     {
@@ -254,12 +254,12 @@ namespace Honeywell_Printer
                         if (LabelNumber % 2 == 1)
                         {
                             PS += Header();
-                            PS += SubPrint40x25_1_F1(Barquette[BarcodeIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[TelIndex].ToString());
+                            PS += SubPrint40x25_1_F1(Row[BarcodeIndex].ToString(), Row[ItemNameIndex].ToString(), Row[TelIndex].ToString());
                             Footerable = true;
                         }
                         else
                         {
-                            PS += SubPrint40x25_2_F1(Barquette[BarcodeIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[TelIndex].ToString());
+                            PS += SubPrint40x25_2_F1(Row[BarcodeIndex].ToString(), Row[ItemNameIndex].ToString(), Row[TelIndex].ToString());
                             PS += Footer();
                             Footerable = false;
                         }
@@ -377,24 +377,24 @@ namespace Honeywell_Printer
                 string PS = "";
                 int LabelNumber = 1;
                 bool Footerable = false;
-                foreach (DataRow Barquette in DT.Rows)
+                foreach (DataRow Row in DT.Rows)
                 {
                     // Price is taken as text here and printed as the cell formats it, with no
                     // currency format applied.
-                    int nCopy = (int)Barquette[NumberOfCopy];
+                    int nCopy = (int)Row[NumberOfCopy];
                     for (int i = 1; i <= nCopy; i++)
                     {
                         if (LabelNumber % 2 == 1)
                         {
                             PS += Header();
-                            PS += SubPrint40x20_1_F1(CompanyName, Barquette[BarcodeIndex].ToString(), 
-                                Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                            PS += SubPrint40x20_1_F1(CompanyName, Row[BarcodeIndex].ToString(), 
+                                Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                             Footerable = true;
                         }
                         else
                         {
-                            PS += SubPrint40x20_2_F1(CompanyName, Barquette[BarcodeIndex].ToString(), 
-                                Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                            PS += SubPrint40x20_2_F1(CompanyName, Row[BarcodeIndex].ToString(), 
+                                Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                             PS += Footer();
                             Footerable = false;
                         }
@@ -620,22 +620,22 @@ namespace Honeywell_Printer
                 string PS = "";
                 int LabelNumber = 1;
                 bool Footerable = false;
-                foreach (DataRow Barquette in DT.Rows)
+                foreach (DataRow Row in DT.Rows)
                 {
 
-                    int nCopy = (int)Barquette[NumberOfCopy];
+                    int nCopy = (int)Row[NumberOfCopy];
                     for (int i = 1; i <= nCopy; i++)
                     {
                         if (LabelNumber % 2 == 1)
                         {
 
                             PS += Header();
-                            PS += SubPrint40x25_1_F2(Title, Barquette[BarcodeIndex].ToString(), Barquette[ItemIDIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                            PS += SubPrint40x25_1_F2(Title, Row[BarcodeIndex].ToString(), Row[ItemIDIndex].ToString(), Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                             Footerable = true;
                         }
                         else
                         {
-                            PS += SubPrint40x25_2_F2(Title, Barquette[BarcodeIndex].ToString(), Barquette[ItemIDIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                            PS += SubPrint40x25_2_F2(Title, Row[BarcodeIndex].ToString(), Row[ItemIDIndex].ToString(), Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                             PS += Footer();
                             Footerable = false;
                         }
@@ -868,9 +868,9 @@ namespace Honeywell_Printer
                 string PS = "";
                 int LabelNumber = 1;
                 bool Footerable = false;
-                foreach (DataRow Barquette in DT.Rows)
+                foreach (DataRow Row in DT.Rows)
                 {
-                    int nCopy = (int)Barquette[NumberOfCopy];
+                    int nCopy = (int)Row[NumberOfCopy];
                     for (int i = 1; i <= nCopy; i++)
                     {
                         // Four across: number mod 4 gives 1, 2, 3, 0 for columns at x 140, 340,
@@ -881,26 +881,26 @@ namespace Honeywell_Printer
                             // Header_New sends the printer setup again for every row of four, not
                             // only once per job.
                             PS += Header_New();
-                            PS += SubPrint25x15_1_F1(Title, Barquette[BarcodeIndex].ToString(), Barquette[ItemIDIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                            PS += SubPrint25x15_1_F1(Title, Row[BarcodeIndex].ToString(), Row[ItemIDIndex].ToString(), Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                             Footerable = true;
                         }
                         else
                         {
                             if (LabelNumber % 4 == 2)
                             {
-                                PS += SubPrint25x15_2_F1(Title, Barquette[BarcodeIndex].ToString(), Barquette[ItemIDIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                                PS += SubPrint25x15_2_F1(Title, Row[BarcodeIndex].ToString(), Row[ItemIDIndex].ToString(), Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                                 Footerable = true;
                             }
                             else
                             {
                                 if (LabelNumber % 4 == 3)
                                 {
-                                    PS += SubPrint25x15_3_F1(Title, Barquette[BarcodeIndex].ToString(), Barquette[ItemIDIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                                    PS += SubPrint25x15_3_F1(Title, Row[BarcodeIndex].ToString(), Row[ItemIDIndex].ToString(), Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                                     Footerable = true;
                                 }
                                 else
                                 {
-                                    PS += SubPrint25x15_4_F1(Title, Barquette[BarcodeIndex].ToString(), Barquette[ItemIDIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                                    PS += SubPrint25x15_4_F1(Title, Row[BarcodeIndex].ToString(), Row[ItemIDIndex].ToString(), Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                                     PS += Footer_New();
                                     Footerable = false;
                                 }
@@ -1095,10 +1095,10 @@ namespace Honeywell_Printer
                 string PS = "";
                 int LabelNumber = 1;
                 bool Footerable = false;
-                foreach (DataRow Barquette in DT.Rows)
+                foreach (DataRow Row in DT.Rows)
                 {
 
-                    int nCopy = (int)Barquette[NumberOfCopy];
+                    int nCopy = (int)Row[NumberOfCopy];
                     for (int i = 1; i <= nCopy; i++)
                     {
                         // Three across: number mod 3 gives 1, 2, 0 for columns at x 155, 410 and
@@ -1106,19 +1106,19 @@ namespace Honeywell_Printer
                         if (LabelNumber % 3 == 1)
                         {
                             PS += Header100mm();
-                            PS += SubPrint30x20_1_F1(Title, Barquette[BarcodeIndex].ToString(), Barquette[ItemIDIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                            PS += SubPrint30x20_1_F1(Title, Row[BarcodeIndex].ToString(), Row[ItemIDIndex].ToString(), Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                             Footerable = true;
                         }
                         else
                         {
                             if (LabelNumber % 3 == 2)
                             {
-                                PS += SubPrint30x20_2_F1(Title, Barquette[BarcodeIndex].ToString(), Barquette[ItemIDIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                                PS += SubPrint30x20_2_F1(Title, Row[BarcodeIndex].ToString(), Row[ItemIDIndex].ToString(), Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                                 Footerable = true;
                             }
                             else
                             {
-                                PS += SubPrint30x20_3_F1(Title, Barquette[BarcodeIndex].ToString(), Barquette[ItemIDIndex].ToString(), Barquette[ItemNameIndex].ToString(), Barquette[PriceIndex].ToString());
+                                PS += SubPrint30x20_3_F1(Title, Row[BarcodeIndex].ToString(), Row[ItemIDIndex].ToString(), Row[ItemNameIndex].ToString(), Row[PriceIndex].ToString());
                                 PS += Footer100mm();
                                 Footerable = false;
                             }                            
@@ -1265,10 +1265,10 @@ namespace Honeywell_Printer
             {
                 string PS = "";
                 int LabelNumber = 1;
-                foreach (DataRow Barquette in DT.Rows)
+                foreach (DataRow Row in DT.Rows)
                 {
 
-                    int nCopy = (int)Barquette[NumberOfCopy];
+                    int nCopy = (int)Row[NumberOfCopy];
                     for (int i = 1; i <= nCopy; i++)
                     {
                         // One label per page. Every copy carries its own setup header and footer,
@@ -1280,17 +1280,17 @@ namespace Honeywell_Printer
                         PS += "FONTSLANT 0" + Environment.NewLine;
                         PS += "DIR 1" + Environment.NewLine;
                         PS += "ALIGN 2" + Environment.NewLine;
-                        PS += "T$=\"" + Barquette[BarcodeIndex].ToString() + "\"" + Environment.NewLine;
+                        PS += "T$=\"" + Row[BarcodeIndex].ToString() + "\"" + Environment.NewLine;
                         PS += "PRBOX 30,400,0,T$,0,0,\"\\n\", \"\"" + Environment.NewLine;
 
-                        PS += "PP 215,110:DIR 1:ALIGN 8:BARSET \"CODE128\",4,1,2,90:PB \"" + Barquette[BarcodeIndex].ToString() + "\"" + Environment.NewLine;
+                        PS += "PP 215,110:DIR 1:ALIGN 8:BARSET \"CODE128\",4,1,2,90:PB \"" + Row[BarcodeIndex].ToString() + "\"" + Environment.NewLine;
                         PS += "PP 215,110" + Environment.NewLine;
                         PS += "FT \"Segoe UI Bold\"" + Environment.NewLine;
                         PS += "FONTSIZE 6" + Environment.NewLine;
                         PS += "FONTSLANT 0" + Environment.NewLine;
                         PS += "DIR 1" + Environment.NewLine;
                         PS += "ALIGN 2" + Environment.NewLine;
-                        PS += "T$=\"" + Barquette[ItemNameIndex].ToString() + "\"" + Environment.NewLine;
+                        PS += "T$=\"" + Row[ItemNameIndex].ToString() + "\"" + Environment.NewLine;
                         PS += "PRBOX 55,400,0,T$,0,0,\"\\n\", \"\"" + Environment.NewLine;
 
                         PS += "PP 115,160" + Environment.NewLine;
@@ -1302,7 +1302,7 @@ namespace Honeywell_Printer
                         // Strips a "USD " prefix, so "USD 5.00" prints as "5.00". This removes the
                         // prefix only when it is followed by exactly one space. The second price
                         // goes on the left above "KHR", and the first on the right above "USD".
-                        PS += "T$=\"" + Barquette[Price2Index].ToString().Replace("USD ", "") + "\"" + Environment.NewLine;
+                        PS += "T$=\"" + Row[Price2Index].ToString().Replace("USD ", "") + "\"" + Environment.NewLine;
                         PS += "PRBOX 40,200,0,T$,0,0,\"\\n\", \"\"" + Environment.NewLine;
 
                         PS += "PP 315,160" + Environment.NewLine;
@@ -1311,7 +1311,7 @@ namespace Honeywell_Printer
                         PS += "FONTSLANT 0" + Environment.NewLine;
                         PS += "DIR 1" + Environment.NewLine;
                         PS += "ALIGN 2" + Environment.NewLine;
-                        PS += "T$=\"" + Barquette[PriceIndex].ToString().Replace("USD ", "") + "\"" + Environment.NewLine;
+                        PS += "T$=\"" + Row[PriceIndex].ToString().Replace("USD ", "") + "\"" + Environment.NewLine;
                         PS += "PRBOX 40,200,0,T$,0,0,\"\\n\", \"\"" + Environment.NewLine;
 
                         PS += "PP 115,185" + Environment.NewLine;
