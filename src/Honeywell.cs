@@ -546,7 +546,7 @@ namespace Honeywell_Printer
         {
             //first, create a dummy bitmap just to get a graphics object
             Bitmap img = new Bitmap(1, 1);
-            Graphics drawing = Graphics.FromImage((System.Drawing.Image)img);
+            Graphics drawing = Graphics.FromImage(img);
 
             //measure the string to see how big the image needs to be
             SizeF textSize = drawing.MeasureString(text, font);
@@ -558,7 +558,7 @@ namespace Honeywell_Printer
             //create a new image of the right size
             img = new Bitmap((int)textSize.Width, (int)textSize.Height);
 
-            drawing = Graphics.FromImage((System.Drawing.Image)img);
+            drawing = Graphics.FromImage(img);
 
             //paint the background
             drawing.Clear(backColor);
@@ -1420,9 +1420,9 @@ namespace Honeywell_Printer
                     // Get source RGB
                     //
                     var cs = Color.FromArgb(
-                        (int)System.Runtime.InteropServices.Marshal.ReadByte(sData.Scan0 + (y * sData.Stride) + (x * 4) + 2),
-                        (int)System.Runtime.InteropServices.Marshal.ReadByte(sData.Scan0 + (y * sData.Stride) + (x * 4) + 1),
-                        (int)System.Runtime.InteropServices.Marshal.ReadByte(sData.Scan0 + (y * sData.Stride) + (x * 4))
+                        System.Runtime.InteropServices.Marshal.ReadByte(sData.Scan0 + (y * sData.Stride) + (x * 4) + 2),
+                        System.Runtime.InteropServices.Marshal.ReadByte(sData.Scan0 + (y * sData.Stride) + (x * 4) + 1),
+                        System.Runtime.InteropServices.Marshal.ReadByte(sData.Scan0 + (y * sData.Stride) + (x * 4))
                     );
 
                     // A new 1bpp bitmap starts with all bits 0. Only pixels brighter than 0.5 get
@@ -1430,7 +1430,7 @@ namespace Honeywell_Printer
                     if (cs.GetBrightness() > 0.5)
                     {
                         //set to white
-                        int i = (int)System.Runtime.InteropServices.Marshal.ReadByte(dData.Scan0 + (y * dData.Stride) + (x >> 3));
+                        int i = System.Runtime.InteropServices.Marshal.ReadByte(dData.Scan0 + (y * dData.Stride) + (x >> 3));
                         // Pixels are packed 8 per byte with the leftmost pixel in the high bit.
                         // For example, x = 10 lands in byte 1 with mask 128 >> 2 = 0x20.
                         byte p = (byte)(128 >> (x & 0x7));
