@@ -585,15 +585,13 @@ namespace Honeywell_Printer
         /// </summary>
         public static byte[] ImageToByte(Bitmap img)
         {
-            byte[] byteArray = new byte[0];
             using (MemoryStream stream = new MemoryStream())
             {
                 img.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp);
                 stream.Close();
 
-                byteArray = stream.ToArray();
+                return stream.ToArray();
             }
-            return byteArray;
         }
 
         /// <summary>
@@ -602,12 +600,10 @@ namespace Honeywell_Printer
         /// </summary>
         public static string GetString(MemoryStream inStream)
         {
-            string text = string.Empty;
             using (StreamReader reader = new StreamReader(inStream))
             {
-                text = reader.ReadToEnd();
+                return reader.ReadToEnd();
             }
-            return text;
         }
 
 
@@ -1264,7 +1260,6 @@ namespace Honeywell_Printer
             try
             {
                 string PS = "";
-                int LabelNumber = 1;
                 foreach (DataRow Row in DT.Rows)
                 {
 
