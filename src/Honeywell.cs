@@ -1373,7 +1373,7 @@ namespace Honeywell_Printer
             }
         }
 
-        private static Bitmap FaqCopyTo1bpp(Bitmap b)
+        private static Bitmap CopyTo1bpp(Bitmap b)
         {
             int w = b.Width, h = b.Height;
             var r = new Rectangle(0, 0, w, h);
